@@ -36,9 +36,9 @@ namespace FAIAObjects
             List<object[]> comptes, journaux, ecritures;
             using (DbConnection connection = CConnectIGE.Open(param.TypeOfDb, param.InfosData))
             {
-                comptes = Read(connection, param.TypeOfDb, "SELECT NUMERO_COMPTE, LIBELLE, TYPE_COMPTE FROM COMPTES ORDER BY NUMERO_COMPTE");
-                journaux = Read(connection, param.TypeOfDb, "SELECT CODE_JOURNAL, LIBELLE, TYPE_JOURNAL, CONSOLIDATION FROM JOURNAUX ORDER BY CODE_JOURNAL");
-                ecritures = Read(connection, param.TypeOfDb,
+                comptes = CConnectIGE.Read(connection, param.TypeOfDb, "SELECT NUMERO_COMPTE, LIBELLE, TYPE_COMPTE FROM COMPTES ORDER BY NUMERO_COMPTE");
+                journaux = CConnectIGE.Read(connection, param.TypeOfDb, "SELECT CODE_JOURNAL, LIBELLE, TYPE_JOURNAL, CONSOLIDATION FROM JOURNAUX ORDER BY CODE_JOURNAL");
+                ecritures = CConnectIGE.Read(connection, param.TypeOfDb,
                     "SELECT CODE_JOURNAL, NUMERO_PIECE, PERIODE, DATE_ECRITURE, NUMERO_COMPTE, LIBELLE, DEBIT, CREDIT FROM ECRITURES " +
                     "WHERE ANNEE = {0} AND PERIODE <= {1} ORDER BY CODE_JOURNAL, NUMERO_PIECE",
                     param.Exercice, param.PeriodeFinal.Periode);
@@ -231,22 +231,6 @@ namespace FAIAObjects
             }
             xwWriter.WriteEndDocument();
             return true;
-        }
-
-        private static List<object[]> Read(DbConnection _connection, DataBaseIGE _typedb, string _sql, params object[] _values)
-        {
-            List<object[]> rows = new List<object[]>();
-            using (DbCommand command = CConnectIGE.CreateCommand(_connection, _typedb, _sql, _values))
-            using (DbDataReader reader = command.ExecuteReader())
-            {
-                while (reader.Read())
-                {
-                    object[] row = new object[reader.FieldCount];
-                    reader.GetValues(row);
-                    rows.Add(row);
-                }
-            }
-            return rows;
         }
 
         private void Progression(int _pourcentage)

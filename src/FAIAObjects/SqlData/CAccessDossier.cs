@@ -25,13 +25,11 @@ namespace FAIAObjects.SqlData
             iciInfosCommun = _iciinfoscommun;
             List<string> codes = new List<string>();
             using (DbConnection connection = CConnectIGE.Open(_dbitypedb, _iciinfoscommun))
-            using (DbCommand command = CConnectIGE.CreateCommand(connection, _dbitypedb, "SELECT CODE_DOSSIER, EMPLACEMENT FROM DOSSIERS ORDER BY CODE_DOSSIER"))
-            using (DbDataReader reader = command.ExecuteReader())
             {
-                while (reader.Read())
+                foreach (object[] row in CConnectIGE.Read(connection, _dbitypedb, "SELECT CODE_DOSSIER, EMPLACEMENT FROM DOSSIERS ORDER BY CODE_DOSSIER"))
                 {
-                    codes.Add(Convert.ToString(reader[0]));
-                    lstEmplacements.Add(Convert.ToString(reader[1]));
+                    codes.Add(Convert.ToString(row[0]));
+                    lstEmplacements.Add(Convert.ToString(row[1]));
                 }
             }
             DossierList = codes.ToArray();

@@ -32,34 +32,27 @@ namespace FAIAObjects.SqlData
             List<int> exercices = new List<int>();
             List<CAccessPeriodeItem> debuts = new List<CAccessPeriodeItem>();
             List<CAccessPeriodeItem> finals = new List<CAccessPeriodeItem>();
+            List<object[]> societes, periodes;
             using (DbConnection connection = CConnectIGE.Open(_dbitypedb, _iciinfosdata))
             {
-                using (DbCommand command = CConnectIGE.CreateCommand(connection, _dbitypedb,
-                    "SELECT NOM_SOCIETE, ADRESSE1, ADRESSE2, NUMERO_TVA, MATRICULE, REGISTRE_COMMERCE, CODE_DEVISE FROM SANY_EPO_INF"))
-                using (DbDataReader reader = command.ExecuteReader())
+                societes = CConnectIGE.Read(connection, _dbitypedb,
+                    "SELECT NOM_SOCIETE, ADRESSE1, ADRESSE2, NUMERO_TVA, MATRICULE, REGISTRE_COMMERCE, CODE_DEVISE FROM SANY_EPO_INF");
+                periodes = CConnectIGE.Read(connection, _dbitypedb, "SELECT ANNEE, PERIODE, DATE_DEBUT, DATE_FIN FROM SANY_EPO_LDT ORDER BY ANNEE, PERIODE");
+            }
+            for (int i = 0; i < societe.Length; i++)
+            {
+                societe[i] = societes.Count > 0 ? Convert.ToString(societes[0][i]) : "";
+            }
+            foreach (object[] row in periodes)
+            {
+                int annee = Convert.ToInt32(row[0]);
+                int periode = Convert.ToInt32(row[1]);
+                if (!exercices.Contains(annee))
                 {
-                    bool found = reader.Read();
-                    for (int i = 0; i < societe.Length; i++)
-                    {
-                        societe[i] = found ? Convert.ToString(reader[i]) : "";
-                    }
+                    exercices.Add(annee);
                 }
-                using (DbCommand command = CConnectIGE.CreateCommand(connection, _dbitypedb,
-                    "SELECT ANNEE, PERIODE, DATE_DEBUT, DATE_FIN FROM SANY_EPO_LDT ORDER BY ANNEE, PERIODE"))
-                using (DbDataReader reader = command.ExecuteReader())
-                {
-                    while (reader.Read())
-                    {
-                        int annee = Convert.ToInt32(reader[0]);
-                        int periode = Convert.ToInt32(reader[1]);
-                        if (!exercices.Contains(annee))
-                        {
-                            exercices.Add(annee);
-                        }
-                        debuts.Add(new CAccessPeriodeItem(annee, periode, Convert.ToDateTime(reader[2], CultureInfo.InvariantCulture)));
-                        finals.Add(new CAccessPeriodeItem(annee, periode, Convert.ToDateTime(reader[3], CultureInfo.InvariantCulture)));
-                    }
-                }
+                debuts.Add(new CAccessPeriodeItem(annee, periode, Convert.ToDateTime(row[2], CultureInfo.InvariantCulture)));
+                finals.Add(new CAccessPeriodeItem(annee, periode, Convert.ToDateTime(row[3], CultureInfo.InvariantCulture)));
             }
             NomSociete = societe[0];
             Adr1Societe = societe[1];

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Data.Common;
 
 namespace FAIAObjects.SqlData
@@ -49,6 +50,25 @@ namespace FAIAObjects.SqlData
             }
             command.CommandText = string.Format(_sql, markers);
             return command;
+        }
+
+        /// <summary>
+        /// The rows that the command gives, each as its array of values.
+        /// </summary>
+        public static List<object[]> Read(DbConnection _connection, DataBaseIGE _typedb, string _sql, params object[] _values)
+        {
+            List<object[]> rows = new List<object[]>();
+            using (DbCommand command = CreateCommand(_connection, _typedb, _sql, _values))
+            using (DbDataReader reader = command.ExecuteReader())
+            {
+                while (reader.Read())
+                {
+                    object[] row = new object[reader.FieldCount];
+                    reader.GetValues(row);
+                    rows.Add(row);
+                }
+            }
+            return rows;
         }
     }
 }
