@@ -146,6 +146,8 @@ namespace FAIAExtractor
             cmbDateFinal.Items.Clear();
             MyDateDebutList = MyapAccPer.DateDebutList;
             MyDateFinalList = MyapAccPer.DateFinalList;
+            // Selects the default year once its periods are known, which fills the date combos.
+            cmbExercice.SelectedIndex = ngExerciceSelection;
 		}
 
         /// <summary>
@@ -793,8 +795,14 @@ namespace FAIAExtractor
             ActivateButtonsFAIA(true);
             // Efface cours traitement résultat
             lblResultat.Text = "";
-            // Backbrushfix (2/2/2011)
+            // Backbrushfix (2/2/2011): a cursor loaded from the file does not own its handle, so
+            // the handle is destroyed once the default cursor is back.
+            Cursor oldCursor = this.Cursor;
             this.Cursor = Cursors.Default;
+            if (oldCursor != Cursors.WaitCursor)
+            {
+                AdvancedCursors.DestroyCursor(oldCursor.Handle);
+            }
         }
 
 
@@ -858,6 +866,10 @@ namespace FAIAExtractor
         //</summary>
         [DllImport("User32.dll", EntryPoint = "LoadCursorFromFile")]
         private static extern IntPtr LoadCursorFromFile(String str);
+
+        // DestroyCursor() - defined in user32.dll - frees a cursor loaded by LoadCursorFromFile()
+        [DllImport("User32.dll", EntryPoint = "DestroyCursor")]
+        public static extern bool DestroyCursor(IntPtr hCursor);
 
         //<summary>
         // Create() - creates an instance of cursor class from a *.ani file

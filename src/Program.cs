@@ -359,13 +359,14 @@ namespace FAIAExtractor
             if (SelectBoolean)
             {
                 // Reuses the list already loaded while matching the code. It is only built here
-                // when no code was given or the lookup found no match.
-                if (RepAllDossier == null)
-                {
-                    RepAllDossier = new CAccessDossier(TypeDataBase, InfosConnectCommun);
-                }
+                // when no code was given or the lookup found no match. A failure while loading it
+                // shows its message and exits too.
                 try
                 {
+                    if (RepAllDossier == null)
+                    {
+                        RepAllDossier = new CAccessDossier(TypeDataBase, InfosConnectCommun);
+                    }
                     // The dialog is shown when no code was given or the given code was not found.
                     // Cancelling it ends the program.
                     SelectDossierForm TheSelectionDossier = new SelectDossierForm(IntLanguage, RepAllDossier.DossierList);
@@ -505,9 +506,18 @@ namespace FAIAExtractor
                 Environment.Exit(1);
             }
             // Only the Data connection is passed on; the Commun settings serve just to list
-            // companies and resolve the chosen one.
-            Application.Run(new MainForm(LeCodeDos, IntLanguage, LeDepartValue, LaDirValue,
-                                TypeDataBase, InfosConnectData, isConso));
+            // companies and resolve the chosen one. A company whose data cannot be read shows
+            // its message and exits.
+            try
+            {
+                Application.Run(new MainForm(LeCodeDos, IntLanguage, LeDepartValue, LaDirValue,
+                                    TypeDataBase, InfosConnectData, isConso));
+            }
+            catch (Exception Pbm)
+            {
+                MessageBox.Show(Pbm.Message, "FAIA Maker", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                Environment.Exit(1);
+            }
         }
     }
 }

@@ -14,6 +14,18 @@ namespace FAIAExtractor.Tests
         private static readonly XNamespace Faia = "urn:OECD:StandardAuditFile-Taxation/2.00";
 
         /// <summary>
+        /// Runs the worker's events on its own thread as they are raised, so a cancel asked at the
+        /// first progress report comes before the export's first check.
+        /// </summary>
+        private class AtOnceContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback _callback, object _state)
+            {
+                _callback(_state);
+            }
+        }
+
+        /// <summary>
         /// Exports DEMO1 from period _debut to period _fin of 2025, through a temporary folder,
         /// and waits for the worker's end.
         /// </summary>
@@ -25,17 +37,17 @@ namespace FAIAExtractor.Tests
             CFAIAParams param = new CFAIAParams(periodes.DateDebutList[_debut - 1], periodes.DateFinalList[_fin - 1], 2025, _typedb,
                                                 _sample.Infos(_typedb, "DEMO1"), Path.Combine(_sample.Folder, "dest", "FAIA.xml"),
                                                 Path.Combine(_tempdir, "FAIA.xml"), _conso);
-            SynchronizationContext.SetSynchronizationContext(null);
+            SynchronizationContext.SetSynchronizationContext(new AtOnceContext());
             using (CMakeFAIAFile worker = new CMakeFAIAFile())
             using (ManualResetEvent done = new ManualResetEvent(false))
             {
                 RunWorkerCompletedEventArgs result = null;
                 worker.RunWorkerCompleted += (sender, e) => { result = e; done.Set(); };
-                worker.RunWorkerAsync(param);
                 if (_cancel)
                 {
-                    worker.CancelAsync();
+                    worker.ProgressChanged += (sender, e) => worker.CancelAsync();
                 }
+                worker.RunWorkerAsync(param);
                 Assert.True(done.WaitOne(60000));
                 return result;
             }
