@@ -43,27 +43,27 @@ namespace FAIAExtractor
             InfosConnectData.LeFichAnaWDD = "";
             string IniPath = "";
 
-            foreach (string StrChar in args)
+            foreach (string StrArg in args)
             {
                 // Each argument is tested against every key by substring, so the key may sit
                 // anywhere but at position 0, e.g. "/TEMPDIR=C:\x" matches and "TEMPDIR=C:\x" does
                 // not. The value is everything after the first '='; with no '=', IndexOf gives -1,
                 // so the whole argument is taken.
-                if (StrChar.IndexOf("TEMPDIR") > 0)
+                if (StrArg.IndexOf("TEMPDIR") > 0)
                 {
-                    LeDepartValue = StrChar.Substring(StrChar.IndexOf("=") + 1).Trim();
+                    LeDepartValue = StrArg.Substring(StrArg.IndexOf("=") + 1).Trim();
                 }
-                if (StrChar.IndexOf("DESTDIR") > 0)
+                if (StrArg.IndexOf("DESTDIR") > 0)
                 {
-                    LaDirValue = StrChar.Substring(StrChar.IndexOf("=") + 1).Trim();
+                    LaDirValue = StrArg.Substring(StrArg.IndexOf("=") + 1).Trim();
                 }
-                if (StrChar.IndexOf("ISCONSO") > 0)
+                if (StrArg.IndexOf("ISCONSO") > 0)
                 {
                     int conso;
                     // Only a value that parses to exactly 1 turns consolidation on. Other numbers
                     // or unparseable text leave the flag as it was, and a later argument never
                     // turns it back off.
-                    string consovalue = StrChar.Substring(StrChar.IndexOf("=") + 1);
+                    string consovalue = StrArg.Substring(StrArg.IndexOf("=") + 1);
                     try
                     {
                         conso = Convert.ToInt32(consovalue);
@@ -77,26 +77,26 @@ namespace FAIAExtractor
                         isConso = true;
                     }
                 }
-                if (StrChar.IndexOf("COMMWDD") > 0)
+                if (StrArg.IndexOf("COMMWDD") > 0)
                 {
-                    InfosConnectCommun.LeFichAnaWDD = StrChar.Substring(StrChar.IndexOf("=") + 1).Trim();
+                    InfosConnectCommun.LeFichAnaWDD = StrArg.Substring(StrArg.IndexOf("=") + 1).Trim();
                 }
-                if (StrChar.IndexOf("DATAWDD") > 0)
+                if (StrArg.IndexOf("DATAWDD") > 0)
                 {
-                    InfosConnectData.LeFichAnaWDD = StrChar.Substring(StrChar.IndexOf("=") + 1).Trim();
+                    InfosConnectData.LeFichAnaWDD = StrArg.Substring(StrArg.IndexOf("=") + 1).Trim();
                 }
 
-                if (StrChar.IndexOf("INIPATH") > 0)
+                if (StrArg.IndexOf("INIPATH") > 0)
                 {
-                    IniPath = StrChar.Substring(StrChar.IndexOf("=") + 1).Trim();
+                    IniPath = StrArg.Substring(StrArg.IndexOf("=") + 1).Trim();
                 }
-                if (StrChar.IndexOf("CODEDOS") > 0)
+                if (StrArg.IndexOf("CODEDOS") > 0)
                 {
-                    LeCodeDos = StrChar.Substring(StrChar.IndexOf("=") + 1).Trim();
+                    LeCodeDos = StrArg.Substring(StrArg.IndexOf("=") + 1).Trim();
                 }
-                if (StrChar.IndexOf("OPTLANG") > 0)
+                if (StrArg.IndexOf("OPTLANG") > 0)
                 {
-                    string LangToUse = StrChar.Substring(StrChar.IndexOf("=") + 1).Trim();
+                    string LangToUse = StrArg.Substring(StrArg.IndexOf("=") + 1).Trim();
                     try
                     {
                         // Unparseable text gives 0, which is later treated as "not given" and
@@ -108,21 +108,21 @@ namespace FAIAExtractor
                         IntLanguage = 0;
                     }
                 }
-                if (StrChar.IndexOf("COMMUSR") > 0)
+                if (StrArg.IndexOf("COMMUSR") > 0)
                 {
-                    InfosConnectCommun.LoginSurLaBD = StrChar.Substring(StrChar.IndexOf("=") + 1).Trim();
+                    InfosConnectCommun.LoginSurLaBD = StrArg.Substring(StrArg.IndexOf("=") + 1).Trim();
                 }
-                if (StrChar.IndexOf("DATAUSR") > 0)
+                if (StrArg.IndexOf("DATAUSR") > 0)
                 {
-                    InfosConnectData.LoginSurLaBD = StrChar.Substring(StrChar.IndexOf("=") + 1).Trim();
+                    InfosConnectData.LoginSurLaBD = StrArg.Substring(StrArg.IndexOf("=") + 1).Trim();
                 }
-                if(StrChar.IndexOf("COMMPWD") > 0)
+                if(StrArg.IndexOf("COMMPWD") > 0)
                 {
-                    InfosConnectCommun.PasseSurLaBD = StrChar.Substring(StrChar.IndexOf("=") + 1).Trim();
+                    InfosConnectCommun.PasseSurLaBD = StrArg.Substring(StrArg.IndexOf("=") + 1).Trim();
                 }
-                if (StrChar.IndexOf("DATAPWD") > 0)
+                if (StrArg.IndexOf("DATAPWD") > 0)
                 {
-                    InfosConnectData.PasseSurLaBD = StrChar.Substring(StrChar.IndexOf("=") + 1).Trim();
+                    InfosConnectData.PasseSurLaBD = StrArg.Substring(StrArg.IndexOf("=") + 1).Trim();
                 }
             }
             //call init function to get date from Ini File
