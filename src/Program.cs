@@ -128,9 +128,9 @@ namespace FAIAExtractor
             //call init function to get date from Ini File
             if (File.Exists(IniPath))
             {
-                CIniFile Sakini = new CIniFile(IniPath);
-                string TypeBD = Sakini.Read("Data", "TypeBD");
-                string CommTypeBD = Sakini.Read("Commun", "TypeBD");
+                CIniFile IniFile = new CIniFile(IniPath);
+                string TypeBD = IniFile.Read("Data", "TypeBD");
+                string CommTypeBD = IniFile.Read("Commun", "TypeBD");
                 // The database type is used only when the Data and Commun sections agree. A
                 // mismatch, a missing value or a value other than "1" or "2" falls back to Access.
                 if (TypeBD == CommTypeBD)
@@ -155,16 +155,16 @@ namespace FAIAExtractor
                     case DataBaseIGE.AccessOleDB:
                         // For Access only the common folder comes from the ini file; the data
                         // folder is looked up from the company code further down.
-                        InfosConnectCommun.ChemnDossier = Sakini.Read("Commun", "Chemin");
+                        InfosConnectCommun.ChemnDossier = IniFile.Read("Commun", "Chemin");
                         break;
                     case DataBaseIGE.SqlServer2005:
-                        InfosConnectData.NumeroPortBD = Sakini.Read("Data", "Port");
-                        InfosConnectCommun.NumeroPortBD = Sakini.Read("Commun", "Port");
-                        InfosConnectData.NomServeurBD = Sakini.Read("Data", "Serveur");
-                        InfosConnectCommun.NomServeurBD = Sakini.Read("Commun", "Serveur");
+                        InfosConnectData.NumeroPortBD = IniFile.Read("Data", "Port");
+                        InfosConnectCommun.NumeroPortBD = IniFile.Read("Commun", "Port");
+                        InfosConnectData.NomServeurBD = IniFile.Read("Data", "Serveur");
+                        InfosConnectCommun.NomServeurBD = IniFile.Read("Commun", "Serveur");
                         // The data database name is not read here. It is set from the company
                         // code, so it is left out of the server-settings check below.
-                        InfosConnectCommun.NomBDDossier = Sakini.Read("Commun", "CommBD");
+                        InfosConnectCommun.NomBDDossier = IniFile.Read("Commun", "CommBD");
                         break;
                 }
             }
