@@ -223,10 +223,7 @@ namespace FAIAExtractor
                 !File.Exists(InfosConnectCommun.LeFichAnaWDD) || InfosConnectData.LeFichAnaWDD == "" ||
                 !File.Exists(InfosConnectData.LeFichAnaWDD))
             {
-                if (!Found)
-                {
-                    Found = true;
-                }
+                Found = true;
                 if (MessageInfo != "")
                 {
                     MessageInfo += "\n";
@@ -250,10 +247,7 @@ namespace FAIAExtractor
                     // For Access the common folder must both be set and exist as a directory.
                     if (InfosConnectCommun.ChemnDossier == "" || !Directory.Exists(InfosConnectCommun.ChemnDossier))
                     {
-                        if (!Found)
-                        {
-                            Found = true;
-                        }
+                        Found = true;
                         if (MessageInfo != "")
                         {
                             MessageInfo += "\n";
@@ -279,10 +273,7 @@ namespace FAIAExtractor
 					  InfosConnectData.NomServeurBD == "" || InfosConnectCommun.NumeroPortBD == "" || InfosConnectData.NumeroPortBD == "" ||
 					   InfosConnectCommun.NomBDDossier == "")
                      {
-						 if (!Found)
-                        {
-                            Found = true;
-                        }
+                        Found = true;
                         if (MessageInfo != "")
                         {
                             MessageInfo += "\n";
@@ -443,10 +434,7 @@ namespace FAIAExtractor
             // The destination folder must exist already; it is not created.
             if (LaDirValue == "" || !Directory.Exists(LaDirValue))
             {
-                if (!Found)
-                {
-                    Found = true;
-                }
+                Found = true;
                 if (RetourSaisi != "")
                 {
                     RetourSaisi += "\n";
@@ -478,10 +466,7 @@ namespace FAIAExtractor
             }
             if (FailConnect)
             {
-                if (!Found)
-                {
-                    Found = true;
-                }
+                Found = true;
                 if (RetourSaisi != "")
                 {
                     RetourSaisi += "\n";
