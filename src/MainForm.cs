@@ -694,9 +694,7 @@ namespace FAIAExtractor
         {
             string sTemps = "";
             string s1 = "";
-            DateTime dt1 = DateTime.Now;
-            TimeSpan ts1 = dt1.Subtract(dtDerniereDateEnreg);
-            TimeSpan timediff = ts1.Duration();
+            TimeSpan timediff = DateTime.Now.Subtract(dtDerniereDateEnreg).Duration();
             int nbHour = timediff.Hours;
             int nbMinute = timediff.Minutes;
             int nbSecond = timediff.Seconds;
