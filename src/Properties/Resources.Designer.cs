@@ -1,7 +1,7 @@
 namespace FAIAExtractor.Properties
 {
     /// <summary>
-    ///   Une classe de ressource fortement typée destinée, entre autres, Ã  la recherche des chaÓnes localisées.
+    ///   Une classe de ressource fortement typée destinée, entre autres, à la recherche des chaînes localisées.
     /// </summary>
     // Cette classe a été générée automatiquement par la classe StronglyTypedResourceBuilder
     // via un outil tel que ResGen ou Visual Studio.
